@@ -88,7 +88,7 @@ public class Bullet : MonoBehaviour {
 						{
 							this.transform.position += new Vector3( ManagerController.Instance.BlockSize / 2, 0);
 						}
-						else if(this.Direct == Direct.Top)
+						else if(this.Direct == Direct.Up)
 						{
 							this.transform.position += new Vector3(0, ManagerController.Instance.BlockSize / 2);
 						}

@@ -446,7 +446,7 @@ public class ManagerController : MonoBehaviour
 		if (GameState == 0)
 		{
 			SoundController.Intance.PlayerSoundEffect(10);
-			if (isPause)
+			if (!isPause)
 			{
 				AdMobAndroid.hideBanner(Visible: false);
 				ButtonPause.GetComponent<Image>().sprite = PlayImg;

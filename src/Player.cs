@@ -100,6 +100,22 @@ public class Player : MonoBehaviour
 		}
 	}
 
+	/// <summary>
+	/// The front sensor child's EnemyCollition sends these upwards; Move steps only while the list
+	/// holds nothing active.
+	/// </summary>
+	private void TriggerEnter(Collider2D collider)
+	{
+		if (!_collitions.Contains(collider))
+		{
+			_collitions.Add(collider);
+		}
+	}
+	private void TriggerExit(Collider2D collider)
+	{
+		_collitions.Remove(collider);
+	}
+
 	void OnTriggerEnter2D(Collider2D collider)
 	{
 		if (collider.tag == "Gift") 

@@ -1,0 +1,7 @@
+public enum Direct
+{
+	Up,
+	Down,
+	Left,
+	Right
+}
