@@ -92,7 +92,7 @@ while (!Host.Quit && (line = System.Console.ReadLine()) != null)
 	}
 	else if (words[0] != "wait")
 	{
-		System.Console.WriteLine("unknown: " + line);
+		System.Console.WriteLine("unknown or not now: " + line);
 		continue;
 	}
 	if (seconds > 0)

@@ -32,12 +32,8 @@ public class EnemyManager : MonoBehaviour
 
 	private void Start()
 	{
-		int @int = PlayerPrefs.GetInt("State");
-		if (@int == 0)
-		{
-			@int = 1;
-		}
-		foreach (JSONNode item in JSON.Parse(Resources.Load<TextAsset>("Maps/Map" + @int).text)["tanks"].AsArray)
+		int state = System.Math.Max(PlayerPrefs.GetInt("State"), 1);
+		foreach (JSONNode item in JSON.Parse(Resources.Load<TextAsset>("Maps/Map" + state).text)["tanks"].AsArray)
 		{
 			Tanks.Add(new TankInfor { Tank = item["Tank"].Value, Level = item["Level"].Value, IsSpecial = item["IsSpecial"].AsBool });
 		}

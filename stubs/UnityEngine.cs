@@ -102,6 +102,10 @@ namespace UnityEngine
 			{
 				Host.WakeAll(this);
 			}
+			if (!value)
+			{
+				Host.Routines.RemoveAll(r => !r.Owner.gameObject.activeInHierarchy);
+			}
 		}
 
 		public T GetComponent<T>() where T : Component
