@@ -32,6 +32,7 @@ namespace UnityEngine
 		{
 			var map = new Dictionary<object, object>();
 			GameObject copy = original.Clone(null, map);
+			object Copied(object o) => o != null && map.ContainsKey(o) ? map[o] : o;
 			foreach (KeyValuePair<object, object> pair in map)
 			{
 				if (pair.Key is GameObject source)
@@ -50,11 +51,11 @@ namespace UnityEngine
 								var fresh = (IList)System.Activator.CreateInstance(value.GetType());
 								foreach (object item in list)
 								{
-									fresh.Add(item != null && map.ContainsKey(item) ? map[item] : item);
+									fresh.Add(Copied(item));
 								}
 								value = fresh;
 							}
-							field.SetValue(pair.Value, value != null && map.ContainsKey(value) ? map[value] : value);
+							field.SetValue(pair.Value, Copied(value));
 						}
 					}
 				}
