@@ -256,7 +256,6 @@ public class ManagerController : MonoBehaviour
 		_pos.y = 0f - (float)row * BlockSize;
 		Block component = BlockPrefab.Spawn().GetComponent<Block>();
 		component.transform.position = _pos - Margin;
-		base.transform.position = _pos - Margin;
 		component.Init(arr[Random.Range(0, 4)], row, coll, "Brick");
 		component.transform.SetParent(GameMap);
 		box = null;
@@ -400,7 +399,10 @@ public class ManagerController : MonoBehaviour
 
 	private void OnApplicationPause(bool pauseStatus)
 	{
-		ButtonPauseClick(null);
+		if (pauseStatus != isPause)
+		{
+			ButtonPauseClick(null);
+		}
 	}
 
 	public void Quit()
@@ -435,7 +437,7 @@ public class ManagerController : MonoBehaviour
 			PlayerPrefs.SetInt("Save", 1);
 			PlayerPrefs.SetInt("CurrentLift", Player1.Life);
 			PlayerPrefs.SetInt("CurrentLevel", Player1.Level);
-			PlayerPrefs.SetInt("HasGun", 1);
+			PlayerPrefs.SetInt("HasGun", Player1.HasGun ? 1 : 0);
 			GameState = 1;
 			StartCoroutine(GameBoard.Show());
 		}

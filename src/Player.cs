@@ -226,7 +226,7 @@ public class Player : MonoBehaviour
 
 	public void Fire()
 	{
-        if (!CanAttack&&ManagerController.Instance.GameState<0)
+        if (!CanAttack||ManagerController.Instance.GameState<0)
         {
             return;
         }
@@ -581,6 +581,7 @@ public class Player : MonoBehaviour
         isHideRock = false;
         _count = 0;
         CancelInvoke("UnableRock");
+        CancelInvoke("BlinkRock");
         foreach (Block bl in ManagerController.Instance.RocksProtect)
         {
             bl.gameObject.SetActive(true);

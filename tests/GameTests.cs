@@ -154,7 +154,7 @@ public class GameTests
 	[Fact]
 	public void ShotsBreakBricksOneAtATimeAndStoneOnlyAtLevel4()
 	{
-		Load("GameScene");
+		Play();
 		Hold(KeyCode.Space, 0.02f);
 		Tank.Fire();
 		Assert.Equal(0, Tank.NumBullet);
@@ -238,6 +238,11 @@ public class GameTests
 		Assert.Empty(Enemies.Enemys);
 		Assert.False(enemy.gameObject.activeInHierarchy);
 		Assert.Equal(0, Manager.GameState);
+		Gift(Save.Rock);
+		Host.Step(16.2f);
+		Gift(Save.Rock);
+		Host.Step(1f);
+		Assert.All(Manager.RocksProtect, b => Assert.True(b.gameObject.activeSelf));
 	}
 
 	[Fact]
@@ -316,6 +321,7 @@ public class GameTests
 			Assert.Equal(5, Tank.Life);
 			Assert.Equal(3, Tank.Level);
 			Assert.Equal(2, Tank.MaxNumBullet);
+			Assert.False(Tank.HasGun);
 		}
 	}
 
