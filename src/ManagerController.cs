@@ -186,15 +186,15 @@ public class ManagerController : MonoBehaviour
 				Player1.NumBullet = 2;
 			}
 		}
-		int @int = PlayerPrefs.GetInt("State");
-		if (@int == 0)
+		int state = PlayerPrefs.GetInt("State");
+		if (state == 0)
 		{
-			@int = 1;
+			state = 1;
 		}
-		GameObject.Find("StartText").GetComponent<Text>().text = "STATE " + @int;
-		StateView.text = @int.ToString();
+		GameObject.Find("StartText").GetComponent<Text>().text = "STATE " + state;
+		StateView.text = state.ToString();
 		LifeView.text = Player1.Life.ToString();
-		CreateMap(@int);
+		CreateMap(state);
 		EnemyManager.Instance.enabled = false;
 		Invoke("StartGame", 1.5f);
 	}
@@ -212,24 +212,22 @@ public class ManagerController : MonoBehaviour
 	private void CreateMap(int map)
 	{
 		Camera.main.orthographicSize = (float)(NumRow - 3) * BlockSize / 2f;
-		string text = Resources.Load<TextAsset>("Maps/Map" + map).text;
-		JSONNode jSONNode = JSON.Parse(text);
-		NumRow = jSONNode["height"].AsInt;
-		NumCol = jSONNode["width"].AsInt;
-		JSONArray asArray = jSONNode["layers"].AsArray;
-		foreach (JSONNode item in asArray)
+		JSONNode json = JSON.Parse(Resources.Load<TextAsset>("Maps/Map" + map).text);
+		NumRow = json["height"].AsInt;
+		NumCol = json["width"].AsInt;
+		foreach (JSONNode layer in json["layers"].AsArray)
 		{
-			if (item["name"].Value == "Terrain")
+			if (layer["name"].Value == "Terrain")
 			{
-				CreateBrick(item["data"].AsArray);
+				CreateBrick(layer["data"].AsArray);
 			}
-			else if (item["name"].Value == "Tree")
+			else if (layer["name"].Value == "Tree")
 			{
-				CreateTree(item["data"].AsArray);
+				CreateTree(layer["data"].AsArray);
 			}
-			else if (item["name"].Value == "RockProtect")
+			else if (layer["name"].Value == "RockProtect")
 			{
-				CreateStone(item["data"].AsArray);
+				CreateStone(layer["data"].AsArray);
 			}
 		}
 		SetPlayerPos();
@@ -254,16 +252,16 @@ public class ManagerController : MonoBehaviour
 	{
 		_pos.x = (float)coll * BlockSize;
 		_pos.y = 0f - (float)row * BlockSize;
-		Block component = BlockPrefab.Spawn().GetComponent<Block>();
-		component.transform.position = _pos - Margin;
-		component.Init(arr[Random.Range(0, 4)], row, coll, "Brick");
-		component.transform.SetParent(GameMap);
+		Block block = BlockPrefab.Spawn().GetComponent<Block>();
+		block.transform.position = _pos - Margin;
+		block.Init(arr[Random.Range(0, 4)], row, coll, "Brick");
+		block.transform.SetParent(GameMap);
 		box = null;
-		box = component.GetComponent<BoxCollider2D>();
+		box = block.GetComponent<BoxCollider2D>();
 		box.enabled = true;
 		box.size = BoxSize1;
 		box.offset = BoxMargin1;
-		Blocks[row, coll] = component;
+		Blocks[row, coll] = block;
 	}
 
 	public void RepairStone()
@@ -364,13 +362,13 @@ public class ManagerController : MonoBehaviour
 				{
 					_pos.x = (float)j * BlockSize;
 					_pos.y = 0f - (float)i * BlockSize;
-					Block component = BlockPrefab.Spawn().GetComponent<Block>();
-					component.transform.position = _pos - Margin;
-					component.Init(_id, i, j, "Stone");
-					component.transform.SetParent(GameMap);
-					component.gameObject.SetActive(value: false);
-					component.GetComponent<SpriteRenderer>().sortingOrder = 2;
-					RocksProtect.Add(component);
+					Block block = BlockPrefab.Spawn().GetComponent<Block>();
+					block.transform.position = _pos - Margin;
+					block.Init(_id, i, j, "Stone");
+					block.transform.SetParent(GameMap);
+					block.gameObject.SetActive(value: false);
+					block.GetComponent<SpriteRenderer>().sortingOrder = 2;
+					RocksProtect.Add(block);
 				}
 			}
 		}
