@@ -58,7 +58,7 @@ public class EnemyManager : MonoBehaviour
 	private IEnumerator CreateTank(TankInfor infor, int point)
 	{
 		ManagerController manager = ManagerController.Instance;
-		Vector2 pos = new Vector2((3 + point * 24) * manager.BlockSize, -3f * manager.BlockSize) - manager.Margin + new Vector2(manager.BlockSize / 2f, 0f - manager.BlockSize / 2f);
+		Vector2 pos = new Vector2((3 + point * 24) * manager.BlockSize, -3f * manager.BlockSize) - manager.Margin + new Vector2(manager.BlockSize / 2f, -manager.BlockSize / 2f);
 		_coming++;
 		manager.InitTankPrefab.Spawn(pos);
 		yield return new WaitForSeconds(1f);

@@ -42,7 +42,7 @@ public class ManagerController : MonoBehaviour
 
 	public static ManagerController Instance;
 
-	public Block[,] Blocks = new Block[ManagerController.NumRow, ManagerController.NumCol];
+	public Block[,] Blocks = new Block[NumRow, NumCol];
 
 	public List<Block> Stones;
 
@@ -125,9 +125,9 @@ public class ManagerController : MonoBehaviour
 
 	public void RecyleAll()
 	{
-		for (int i = 0; i < ManagerController.NumRow; i++)
+		for (int i = 0; i < NumRow; i++)
 		{
-			for (int j = 0; j < ManagerController.NumCol; j++)
+			for (int j = 0; j < NumCol; j++)
 			{
 				if (Blocks[i, j] != null)
 				{
@@ -143,7 +143,7 @@ public class ManagerController : MonoBehaviour
 		Time.timeScale = 1f;
 		Instance = this;
 		BlockSize = 0.12f;
-		Margin = new Vector2(NumCol * BlockSize, -NumRow * BlockSize) / 2f - new Vector2(BlockSize, 0f - BlockSize) / 2f;
+		Margin = new Vector2(NumCol * BlockSize, -NumRow * BlockSize) / 2f - new Vector2(BlockSize, -BlockSize) / 2f;
 		if (PlayerPrefs.GetInt("IsJoytick") == 0)
 		{
 			Joytick.SetActive(true);
@@ -211,7 +211,7 @@ public class ManagerController : MonoBehaviour
 
 	private void CreateMap(int map)
 	{
-		Camera.main.orthographicSize = (float)(NumRow - 3) * BlockSize / 2f;
+		Camera.main.orthographicSize = (NumRow - 3) * BlockSize / 2f;
 		JSONNode json = JSON.Parse(Resources.Load<TextAsset>("Maps/Map" + map).text);
 		NumRow = json["height"].AsInt;
 		NumCol = json["width"].AsInt;
@@ -235,13 +235,13 @@ public class ManagerController : MonoBehaviour
 
 	public void SetPlayerPos()
 	{
-		PlayerPos = new Vector2(21f * BlockSize, -51f * BlockSize) - Margin + new Vector2(BlockSize / 2f, 0f - BlockSize / 2f);
+		PlayerPos = new Vector2(21f * BlockSize, -51f * BlockSize) - Margin + new Vector2(BlockSize / 2f, -BlockSize / 2f);
 		Player1.transform.position = PlayerPos;
 	}
 
 	public Vector2 GetGiftPos()
 	{
-		return new Vector2(Random.Range(4, 50) * BlockSize, -Random.Range(4, 50) * BlockSize) - Margin + new Vector2(BlockSize / 2f, 0f - BlockSize / 2f);
+		return new Vector2(Random.Range(4, 50) * BlockSize, -Random.Range(4, 50) * BlockSize) - Margin + new Vector2(BlockSize / 2f, -BlockSize / 2f);
 	}
 
 	private void CreateBorder(JSONArray border)
@@ -250,13 +250,12 @@ public class ManagerController : MonoBehaviour
 
 	public void GetBlock(int row, int coll)
 	{
-		_pos.x = (float)coll * BlockSize;
-		_pos.y = 0f - (float)row * BlockSize;
+		_pos.x = coll * BlockSize;
+		_pos.y = -row * BlockSize;
 		Block block = BlockPrefab.Spawn().GetComponent<Block>();
 		block.transform.position = _pos - Margin;
 		block.Init(arr[Random.Range(0, 4)], row, coll, "Brick");
 		block.transform.SetParent(GameMap);
-		box = null;
 		box = block.GetComponent<BoxCollider2D>();
 		box.enabled = true;
 		box.size = BoxSize1;
@@ -268,27 +267,26 @@ public class ManagerController : MonoBehaviour
 	{
 		for (int i = 0; i < RockPos.Count; i++)
 		{
-			RocksProtect[i].gameObject.SetActive(value: true);
+			RocksProtect[i].gameObject.SetActive(true);
 		}
 	}
 
 	private void CreateBrick(JSONArray brick)
 	{
-		for (int i = 0; i < ManagerController.NumRow; i++)
+		for (int i = 0; i < NumRow; i++)
 		{
-			for (int j = 0; j < ManagerController.NumCol; j++)
+			for (int j = 0; j < NumCol; j++)
 			{
-				_id = brick[i * ManagerController.NumCol + j].AsInt;
+				_id = brick[i * NumCol + j].AsInt;
 				if (_id == 24 || _id == 23 || _id == 9 || _id == 10)
 				{
-					_pos.x = (float)j * BlockSize;
-					_pos.y = 0f - (float)i * BlockSize;
+					_pos.x = j * BlockSize;
+					_pos.y = -i * BlockSize;
 					Blocks[i, j] = BlockPrefab.Spawn().GetComponent<Block>();
 					Blocks[i, j].transform.position = _pos - Margin;
 					Blocks[i, j].Init(_id, i, j, "Brick");
 					Blocks[i, j].transform.SetParent(GameMap);
 					Blocks[i, j].GetComponent<SpriteRenderer>().sortingOrder = 0;
-					box = null;
 					box = Blocks[i, j].gameObject.GetComponent<BoxCollider2D>();
 					box.enabled = true;
 					box.size = BoxSize1;
@@ -296,14 +294,13 @@ public class ManagerController : MonoBehaviour
 				}
 				else if ((_id == 13 || _id == 14 || _id == 27 || _id == 28 || _id == 55 || _id == 56 || _id == 41 || _id == 42) && i % 2 == 0 && j % 2 == 0)
 				{
-					_pos.x = (float)j * BlockSize;
-					_pos.y = 0f - (float)i * BlockSize;
+					_pos.x = j * BlockSize;
+					_pos.y = -i * BlockSize;
 					Blocks[i, j] = BlockPrefab.Spawn().GetComponent<Block>();
 					Blocks[i, j].transform.position = _pos - Margin;
 					Blocks[i, j].Init(_id, i, j, "Water");
 					Blocks[i, j].transform.SetParent(GameMap);
 					Blocks[i, j].GetComponent<SpriteRenderer>().sortingOrder = 0;
-					box = null;
 					box = Blocks[i, j].gameObject.GetComponent<BoxCollider2D>();
 					box.enabled = true;
 					box.size = BoxSize2;
@@ -311,14 +308,13 @@ public class ManagerController : MonoBehaviour
 				}
 				else if ((_id == 11 || _id == 12 || _id == 25 || _id == 26) && i % 2 == 0 && j % 2 == 0)
 				{
-					_pos.x = (float)j * BlockSize;
-					_pos.y = 0f - (float)i * BlockSize;
+					_pos.x = j * BlockSize;
+					_pos.y = -i * BlockSize;
 					Blocks[i, j] = BlockPrefab.Spawn().GetComponent<Block>();
 					Blocks[i, j].transform.position = _pos - Margin;
 					Blocks[i, j].Init(_id, i, j, "Stone");
 					Blocks[i, j].transform.SetParent(GameMap);
 					Blocks[i, j].GetComponent<SpriteRenderer>().sortingOrder = 0;
-					box = null;
 					box = Blocks[i, j].gameObject.GetComponent<BoxCollider2D>();
 					box.enabled = true;
 					box.size = BoxSize2;
@@ -330,15 +326,15 @@ public class ManagerController : MonoBehaviour
 
 	private void CreateTree(JSONArray tree)
 	{
-		for (int i = 0; i < ManagerController.NumRow; i++)
+		for (int i = 0; i < NumRow; i++)
 		{
-			for (int j = 0; j < ManagerController.NumCol; j++)
+			for (int j = 0; j < NumCol; j++)
 			{
-				_id = tree[i * ManagerController.NumCol + j].AsInt;
+				_id = tree[i * NumCol + j].AsInt;
 				if (_id > 0 && i % 2 == 0 && j % 2 == 0)
 				{
-					_pos.x = (float)j * BlockSize;
-					_pos.y = 0f - (float)i * BlockSize;
+					_pos.x = j * BlockSize;
+					_pos.y = -i * BlockSize;
 					Blocks[i, j] = BlockPrefab.Spawn().GetComponent<Block>();
 					Blocks[i, j].transform.position = _pos - Margin;
 					Blocks[i, j].Init(_id, i, j, "Tree");
@@ -353,20 +349,20 @@ public class ManagerController : MonoBehaviour
 	private void CreateStone(JSONArray stone)
 	{
 		RocksProtect.Clear();
-		for (int i = 0; i < ManagerController.NumRow; i++)
+		for (int i = 0; i < NumRow; i++)
 		{
-			for (int j = 0; j < ManagerController.NumCol; j++)
+			for (int j = 0; j < NumCol; j++)
 			{
-				_id = stone[i * ManagerController.NumCol + j].AsInt;
+				_id = stone[i * NumCol + j].AsInt;
 				if (_id > 0 && i % 2 == 0 && j % 2 == 0)
 				{
-					_pos.x = (float)j * BlockSize;
-					_pos.y = 0f - (float)i * BlockSize;
+					_pos.x = j * BlockSize;
+					_pos.y = -i * BlockSize;
 					Block block = BlockPrefab.Spawn().GetComponent<Block>();
 					block.transform.position = _pos - Margin;
 					block.Init(_id, i, j, "Stone");
 					block.transform.SetParent(GameMap);
-					block.gameObject.SetActive(value: false);
+					block.gameObject.SetActive(false);
 					block.GetComponent<SpriteRenderer>().sortingOrder = 2;
 					RocksProtect.Add(block);
 				}
@@ -411,7 +407,7 @@ public class ManagerController : MonoBehaviour
 	public void CreateGift()
 	{
 		SoundController.Intance.PlayerSoundEffect(4);
-		GiftPrefab.SetActive(value: true);
+		GiftPrefab.SetActive(true);
 		GiftPrefab.transform.position = GetGiftPos();
 		GiftPrefab.GetComponent<Gift>().SetType(Random.Range(0, 630) / 100);
 	}
@@ -423,7 +419,7 @@ public class ManagerController : MonoBehaviour
 			Player1.enabled = false;
 			Player1.CanAttack = false;
 			GameState = 2;
-			GameOverAni.SetActive(value: true);
+			GameOverAni.SetActive(true);
 			StartCoroutine(GameBoard.Show());
 		}
 	}
@@ -451,10 +447,10 @@ public class ManagerController : MonoBehaviour
 				AdMobAndroid.hideBanner(Visible: false);
 				ButtonPause.GetComponent<Image>().sprite = PlayImg;
 				showAdMobFull.ins.Show();
-				PauseText.SetActive(value: true);
+				PauseText.SetActive(true);
 				SoundController.Intance.PlayerSoundEffect(11);
 				Time.timeScale = 0f;
-				BoardPause.SetActive(value: true);
+				BoardPause.SetActive(true);
 				if (PlayerPrefs.GetInt("OnSound") == 0)
 				{
 					ButtonSound.GetComponent<Image>().sprite = SoundOn;
@@ -468,9 +464,9 @@ public class ManagerController : MonoBehaviour
 			{
 				AdMobAndroid.hideBanner(Visible: true);
 				ButtonPause.GetComponent<Image>().sprite = PauseImg;
-				PauseText.SetActive(value: false);
+				PauseText.SetActive(false);
 				Time.timeScale = 1f;
-				BoardPause.SetActive(value: false);
+				BoardPause.SetActive(false);
 			}
 			isPause = !isPause;
 		}
@@ -497,18 +493,18 @@ public class ManagerController : MonoBehaviour
 		if (PlayerPrefs.GetInt("IsJoytick") == 0)
 		{
 			PlayerPrefs.SetInt("IsJoytick", 1);
-			DPad.SetActive(value: true);
-			Joytick.SetActive(value: false);
+			DPad.SetActive(true);
+			Joytick.SetActive(false);
 			button.GetComponent<Image>().sprite = JoystickOff;
-			ImgJoystick.SetActive(value: false);
+			ImgJoystick.SetActive(false);
 		}
 		else
 		{
 			PlayerPrefs.SetInt("IsJoytick", 0);
-			DPad.SetActive(value: false);
-			Joytick.SetActive(value: true);
+			DPad.SetActive(false);
+			Joytick.SetActive(true);
 			button.GetComponent<Image>().sprite = JoystickOn;
-			ImgJoystick.SetActive(value: true);
+			ImgJoystick.SetActive(true);
 		}
 	}
 
@@ -523,12 +519,12 @@ public class ManagerController : MonoBehaviour
 
 	public void StartMove()
 	{
-		ImgJoystick.SetActive(value: false);
+		ImgJoystick.SetActive(false);
 	}
 
 	public void EndMove()
 	{
-		ImgJoystick.SetActive(value: true);
+		ImgJoystick.SetActive(true);
 	}
 
 	public class PosInfor
