@@ -19,7 +19,7 @@ public class Enemy : MonoBehaviour
     public float BulletSpeed = 1.5f;
     public Direct Direct;
     public List<Collider2D> _colliders = new List<Collider2D>();
-    private List<Vector3> _directScale = new List<Vector3>()
+    private List<Vector3> _directRotations = new List<Vector3>()
     {new Vector3(0,0,0),new Vector3(0,0,180),new Vector3(0,0,-90),new Vector3(0,0,90)};
     private bool _attack;
     private void Start()
@@ -103,7 +103,7 @@ public class Enemy : MonoBehaviour
     private IEnumerator MoveUp()
     {
         Direct = Direct.Up;
-        transform.eulerAngles = _directScale[0];
+        transform.eulerAngles = _directRotations[0];
         yield return new WaitForFixedUpdate();
         if (_colliders.CheckCount())
         {
@@ -121,7 +121,7 @@ public class Enemy : MonoBehaviour
     private IEnumerator MoveDown()
     {
         Direct = Direct.Down;
-        transform.eulerAngles = _directScale[1];
+        transform.eulerAngles = _directRotations[1];
         yield return new WaitForFixedUpdate();
         if (_colliders.CheckCount())
         {
@@ -139,7 +139,7 @@ public class Enemy : MonoBehaviour
     private IEnumerator MoveLeft()
     {
         Direct = Direct.Left;
-        transform.eulerAngles = _directScale[3];
+        transform.eulerAngles = _directRotations[3];
         yield return new WaitForFixedUpdate();
         if (_colliders.CheckCount())
         {
@@ -157,7 +157,7 @@ public class Enemy : MonoBehaviour
     private IEnumerator MoveRight()
     {
         Direct = Direct.Right;
-        transform.eulerAngles = _directScale[2];
+        transform.eulerAngles = _directRotations[2];
         yield return new WaitForFixedUpdate();
         if (_colliders.CheckCount())
         {
@@ -213,19 +213,19 @@ public class Enemy : MonoBehaviour
         bullet.CanDestroyStone = false;
         if (Direct == Direct.Up)
         {
-            bullet.GetComponent<Rigidbody2D>().velocity = UnityEngine.Vector2.up * BulletSpeed;
+            bullet.GetComponent<Rigidbody2D>().velocity = Vector2.up * BulletSpeed;
         }
         else if (Direct == Direct.Down)
         {
-            bullet.GetComponent<Rigidbody2D>().velocity = UnityEngine.Vector2.down * BulletSpeed;
+            bullet.GetComponent<Rigidbody2D>().velocity = Vector2.down * BulletSpeed;
         }
         else if (Direct == Direct.Left)
         {
-            bullet.GetComponent<Rigidbody2D>().velocity = UnityEngine.Vector2.left * BulletSpeed;
+            bullet.GetComponent<Rigidbody2D>().velocity = Vector2.left * BulletSpeed;
         }
         else if (Direct == Direct.Right)
         {
-            bullet.GetComponent<Rigidbody2D>().velocity = UnityEngine.Vector2.right * BulletSpeed;
+            bullet.GetComponent<Rigidbody2D>().velocity = Vector2.right * BulletSpeed;
         }
         bullet.transform.eulerAngles = transform.eulerAngles;
         bullet.SetTag("EnemyBullet");
