@@ -25,14 +25,14 @@ public class Player : MonoBehaviour
 	/// <summary>
 	/// Rotations indexed 0 Up, 1 Down, 2 Right, 3 Left. MoveLeft uses 3 and MoveRight uses 2.
 	/// </summary>
-	private List<Vector3> _directScale= new List<Vector3>{new Vector3(0,0,0), new Vector3(0,0,180),new Vector3(0,0,-90),new Vector3(0,0,90)};
+	private List<Vector3> _directRotations= new List<Vector3>{new Vector3(0,0,0), new Vector3(0,0,180),new Vector3(0,0,-90),new Vector3(0,0,90)};
 	public int _numGiftCollect= 0;
 	private float holdTime;
 	private bool _attack;
     public int NumBullet = 1;
 	public int MaxNumBullet = 1;
 	private bool _isDown;
-	private Direct _tempDirect;
+	private Direct _padDirect;
 	private bool _isMoveEnd;
     private Color color = Color.white;
     private bool isHideRock=false;
@@ -96,7 +96,7 @@ public class Player : MonoBehaviour
 		// any arrow key.
 		if (_isDown) 
 		{
-			Move (_tempDirect);
+			Move (_padDirect);
 		}
 	}
 
@@ -264,7 +264,7 @@ public class Player : MonoBehaviour
 	public void DpadDown(int d)
 	{
         DPadControl.Instance.Set(d);
-		_tempDirect =(Direct) d;
+		_padDirect =(Direct) d;
 		_isDown = true;
 	}
 
@@ -367,7 +367,7 @@ public class Player : MonoBehaviour
 			Direct = Direct.Up;
 			_velocity.x = 0;
 			_velocity.y = 1;
-			transform.eulerAngles = _directScale [0];
+			transform.eulerAngles = _directRotations [0];
 		}
 	}
 	IEnumerator MoveDown()
@@ -390,7 +390,7 @@ public class Player : MonoBehaviour
 			Direct = Direct.Down;
 			_velocity.x =0;
 			_velocity.y = -1;
-			transform.eulerAngles = _directScale [1];
+			transform.eulerAngles = _directRotations [1];
 		}
 	}
 	IEnumerator MoveLeft()
@@ -413,7 +413,7 @@ public class Player : MonoBehaviour
 			Direct = Direct.Left;
 			_velocity.x = -1;
 			_velocity.y = 0;
-			transform.eulerAngles = _directScale [3];
+			transform.eulerAngles = _directRotations [3];
 		}
 	}
 	IEnumerator MoveRight()
@@ -436,7 +436,7 @@ public class Player : MonoBehaviour
 			Direct = Direct.Right;
 			_velocity.x = 1;
 			_velocity.y = 0;
-			transform.eulerAngles = _directScale [2];
+			transform.eulerAngles = _directRotations [2];
 		}
 	}
 
@@ -467,38 +467,38 @@ public class Player : MonoBehaviour
 		_attack = false;
 		SoundController.Intance.PlayerSoundEffect(0);
 		// Bullet speed is 4 at level 1 and 8 at levels 2 to 4. Only level 4 breaks stone.
-		float duy = 1.5f;
+		float bulletSpeed = 1.5f;
 		Bullet bullet = ObjectPoolExtensions.Spawn(ManagerController.Instance.BulletPrefab).GetComponent<Bullet>();
 		if (Level==1) 
 		{ 
-			duy = 4;
+			bulletSpeed = 4;
 			bullet.CanDestroyStone = false;
 		}
 		else if(Level ==2)
 		{
-			duy = 8;
+			bulletSpeed = 8;
 			bullet.CanDestroyStone = false;
 		}
 		else if(Level ==3)
 		{
-			duy = 8;
+			bulletSpeed = 8;
 			bullet.CanDestroyStone = false;
 		}
 		else if(Level ==4)
 		{
-			duy = 8;
+			bulletSpeed = 8;
 			bullet.CanDestroyStone = true;
 		}
 		bullet.transform.position = transform.position;
 		if (Direct == Direct.Up) {
-			bullet.GetComponent<Rigidbody2D> ().velocity = Vector2.up * duy;
+			bullet.GetComponent<Rigidbody2D> ().velocity = Vector2.up * bulletSpeed;
 
 		} else if (Direct == Direct.Down) {
-			bullet.GetComponent<Rigidbody2D> ().velocity = Vector2.down * duy;
+			bullet.GetComponent<Rigidbody2D> ().velocity = Vector2.down * bulletSpeed;
 		} else if (Direct == Direct.Left) {
-			bullet.GetComponent<Rigidbody2D> ().velocity = Vector2.left * duy;
+			bullet.GetComponent<Rigidbody2D> ().velocity = Vector2.left * bulletSpeed;
 		} else if (Direct == Direct.Right) {
-			bullet.GetComponent<Rigidbody2D> ().velocity = Vector2.right * duy;
+			bullet.GetComponent<Rigidbody2D> ().velocity = Vector2.right * bulletSpeed;
 		}
 		bullet.Direct = Direct;
 		bullet.transform.eulerAngles = transform.eulerAngles;
@@ -557,7 +557,7 @@ public class Player : MonoBehaviour
                     _collitions.Clear();
                     
                     ObjectPoolExtensions.Spawn(ManagerController.Instance.InitTankPrefab, ManagerController.Instance.PlayerPos);
-                    transform.eulerAngles = _directScale[0];
+                    transform.eulerAngles = _directRotations[0];
                     // The tank returns after 1 second at PlayerPos with a 5 second shield.
                     Invoke("RevivalPlayer", 1);
                 }
