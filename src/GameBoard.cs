@@ -15,7 +15,7 @@ public class GameBoard : MonoBehaviour
 		gameObject.SetActive(true);
 		int total = 0;
 		string text = "";
-		for (int i = 0; i < 4; i++)
+		for (int i = 0; i < ManagerController.Instance.Scores.Length; i++)
 		{
 			int score = ManagerController.Instance.Scores[i] * (i + 1) * 100;
 			total += score;
