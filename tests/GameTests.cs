@@ -4,9 +4,10 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// One test a job, then the rules they rest on, all through the example's scene loader and the
-/// engine stand-in's frame loop. They share the engine's static state, so they stay in one class,
-/// which runs them one at a time, each from a fresh scene load and fresh PlayerPrefs.
+/// One test for each part of the game, then the rules the parts rest on, all through the example's
+/// scene loader and the engine stand-in's frame loop. They share the engine's static state, so they
+/// stay in one class, which runs them one at a time, each from a fresh scene load and fresh
+/// PlayerPrefs.
 /// </summary>
 public class GameTests
 {
